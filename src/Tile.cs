@@ -3,7 +3,7 @@ using System.Collections.Generic;
 public class GraphConnect{
 	/// <summary>
 	/// The array is indexed by casting MoveDir, so the seven slots must match the enum with
-	/// MOVE_NONE as one of them.
+	/// None as one of them.
 	/// </summary>
 	public bool[] G = new bool[7];
 	
@@ -17,24 +17,24 @@ public class GraphConnect{
 	public GraphConnect(bool L, bool R, bool LT, bool RT, bool LD, bool RD){
 		// The none direction is always false, so asking whether a cell connects in no direction
 		// yields false.
-		this.G[(int)MoveDir.MOVE_NONE] = false;
-		this.G[(int)MoveDir.MOVE_LEFT] = L;
-		this.G[(int)MoveDir.MOVE_RIGHT] = R;
-		this.G[(int)MoveDir.MOVE_LUP] = LT;
-		this.G[(int)MoveDir.MOVE_RUP] = RT;
-		this.G[(int)MoveDir.MOVE_LDOWN] = LD;
-		this.G[(int)MoveDir.MOVE_RDOWN] = RD;
+		this.G[(int)MoveDir.None] = false;
+		this.G[(int)MoveDir.Left] = L;
+		this.G[(int)MoveDir.Right] = R;
+		this.G[(int)MoveDir.LTop] = LT;
+		this.G[(int)MoveDir.RTop] = RT;
+		this.G[(int)MoveDir.LDown] = LD;
+		this.G[(int)MoveDir.RDown] = RD;
 	}
 	
 	public GraphConnect(int L, int R, int LT, int RT, int LD, int RD){
-		this.G[(int)MoveDir.MOVE_NONE] = false;
+		this.G[(int)MoveDir.None] = false;
 		// Any nonzero int counts as connected, so 2 or -1 behave the same as 1.
-		this.G[(int)MoveDir.MOVE_LEFT] = !(L == 0);
-		this.G[(int)MoveDir.MOVE_RIGHT] = !(R == 0);
-		this.G[(int)MoveDir.MOVE_LUP] = !(LT == 0);
-		this.G[(int)MoveDir.MOVE_RUP] = !(RT == 0);
-		this.G[(int)MoveDir.MOVE_LDOWN] = !(LD == 0);
-		this.G[(int)MoveDir.MOVE_RDOWN] = !(RD == 0);
+		this.G[(int)MoveDir.Left] = !(L == 0);
+		this.G[(int)MoveDir.Right] = !(R == 0);
+		this.G[(int)MoveDir.LTop] = !(LT == 0);
+		this.G[(int)MoveDir.RTop] = !(RT == 0);
+		this.G[(int)MoveDir.LDown] = !(LD == 0);
+		this.G[(int)MoveDir.RDown] = !(RD == 0);
 	}
 	
 	public void SetConnect(MoveDir Dir, bool Value){

@@ -111,8 +111,7 @@ public class TileScript : MonoBehaviour {
 
 		Color mouseColor = new Color(1, 1, 1);
 
-		// Star tiles take normalColor and other tiles take starColor.
-		Color normalFade = (!IsStar ? starColor : normalColor);
+		Color normalFade = (IsStar ? starColor : normalColor);
 
 		if(IsMouseOver)
 		{
