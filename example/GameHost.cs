@@ -10,9 +10,9 @@ public class GameHost
 {
 	public TileMap MainMap;
 	public GUIScript Interface;
-	public GameObject BlackQuad;
-	public GameObject MenuHelp;
-	public AudioSource[] Sounds;
+	GameObject BlackQuad;
+	GameObject MenuHelp;
+	AudioSource[] Sounds;
 	int[] SoundsHeard;
 
 	public GameHost()
