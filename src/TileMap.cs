@@ -374,7 +374,7 @@ public class TileMap : MonoBehaviour
 		int Try = 100;
 		for (int i = 0; i < Try;i++)
 		{
-			MoveDir Dir = (MoveDir)UnityEngine.Random.Range(1,6);
+			MoveDir Dir = (MoveDir)UnityEngine.Random.Range(1,7);
 			int PosX = PreviousX;
 			int PosY = PreviousY;
 			TileScript Neighbor = GetNeight(PreviousX,PreviousY,Dir,ref PosX,ref PosY);
@@ -411,7 +411,7 @@ public class TileMap : MonoBehaviour
 				TileScript NewNeight = GetNeight(X,Y,Dir,ref OoutX,ref OoutY);
 				// Each neighbour pair is seen from both tiles; the coordinate test lets only one
 				// of them roll, so a pair gets one chance at WantConnectPercentage.
-				if (NewNeight != null && X <= OoutX && Y <= OoutY)
+				if (NewNeight != null && (Y < OoutY || (Y == OoutY && X < OoutX)))
 				{
 					//Selection percentage : 4/6 more connector, 2/6 more disconnector
 					//So percentage 0.5
@@ -496,7 +496,7 @@ public class TileMap : MonoBehaviour
 				}
 			}else{
 				//Totally random
-				MoveDir Dir = (MoveDir)UnityEngine.Random.Range(1,6);
+				MoveDir Dir = (MoveDir)UnityEngine.Random.Range(1,7);
 				MoveTile(RandomSprite,Dir,false);
 			}
 			if (NeedUpdateEnergy)
