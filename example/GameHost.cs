@@ -23,10 +23,10 @@ public class GameHost
 		Interface = Main.AddComponent("GUIScript") as GUIScript;
 		MainMap.Interface = Interface;
 		Interface.MainMap = MainMap;
-		MainMap.TileTex = Blank("TileTex", 64, 64);
-		MainMap.RedOutTex = Blank("RedOutTex", 64, 64);
-		MainMap.GraphTex = Blank("GraphTex", 512, 256);
-		Interface.VictoryTex = Blank("VictoryTex", 64, 64);
+		MainMap.TileTex = Blank("TileTex");
+		MainMap.RedOutTex = Blank("RedOutTex");
+		MainMap.GraphTex = Blank("GraphTex");
+		Interface.VictoryTex = Blank("VictoryTex");
 		Interface.MySkin = new GUISkin();
 
 		BlackQuad = new GameObject("BlackQuad");
@@ -49,9 +49,9 @@ public class GameHost
 		PlayerLoop.RunFrame();
 	}
 
-	static Texture2D Blank(string Name, int Width, int Height)
+	static Texture2D Blank(string Name)
 	{
-		return new Texture2D(Width, Height) { name = Name };
+		return new Texture2D(1, 1) { name = Name };
 	}
 
 	static AudioSource Sound(string Name)
