@@ -64,7 +64,7 @@ public class GUIScript : MonoBehaviour {
 		int MiniMenuCountInput = 5;
 
 		// The box height is five rows of SmallSize, 5 * 30 = 150 pixels.
-		GUI.Box(new Rect(CenterMenuX, CenterY, 120, MiniMenuCountInput*(int)SmallSize), "Current Path");
+		GUI.Box(new Rect(CenterMenuX, CenterY, 120, MiniMenuCountInput*SmallSize), "Current Path");
 		CenterY += SmallSize;
 
 		if(GUI.Button(new Rect(CenterMenuX+10, CenterY, 100, 20), "Reset"))
@@ -155,7 +155,7 @@ public class GUIScript : MonoBehaviour {
 		{
 			MainMap.StartRandomLevel(RandomDifficulty);
 			LastWasRandom = true;
-			// Setting both to -1 leaves no row highlighted and keeps the check at 123 from
+			// Setting both to -1 leaves no row highlighted and keeps the LastSelectedLevel check from
 			// restarting a premade level on the next frame.
 			LevelInt = -1;
 			LastSelectedLevel = -1;
