@@ -72,20 +72,20 @@ public class TileScript : MonoBehaviour {
 		if(TimeLastEnDown > 0)
 			TimeLastEnDown -= Time.fixedDeltaTime;
 
-		SpriteRenderer Wut = renderer as SpriteRenderer;
+		SpriteRenderer tileRenderer = renderer as SpriteRenderer;
 
-		Color correctColor = new Color(1, 0, 0);
+		Color energyLow = new Color(1, 0, 0);
 		Color energyHigh = new Color(0, 1, 0);
-		Color stuffDecide = (!IsEnergy ? correctColor : energyHigh);
+		Color graphColor = (!IsEnergy ? energyLow : energyHigh);
 
 		if(MainScript.IsWinState())
 		{
-			stuffDecide = Color.Lerp(stuffDecide, new Color(1, 1, 0), 1 - MainScript.TimeBlackScreen);
+			graphColor = Color.Lerp(graphColor, new Color(1, 1, 0), 1 - MainScript.TimeBlackScreen);
 		}
 
 		if(TileGraphObj != null)
 		{
-			TileGraphObj.color = stuffDecide;
+			TileGraphObj.color = graphColor;
 		}
 
 		// A power change restarts only its own flash and clears the opposite one, so a quick
@@ -133,7 +133,7 @@ public class TileScript : MonoBehaviour {
 			normalFade = Color.Lerp(normalFade, new Color(1, 0, 0), TimeLastEnDown);
 		}
 
-		Wut.color = normalFade;
+		tileRenderer.color = normalFade;
 	}
 
 }
