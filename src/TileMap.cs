@@ -308,11 +308,9 @@ public class TileMap : MonoBehaviour
 	/// </summary>
 	void AutoAddSprites2(int StartX,int StartY,int Loop)
 	{
-		int PreviousX = StartX;
-		int PreviousY = StartY;
 		int BuildSize = 0;
 		List<TileConstruct> Constructs = new List<TileConstruct>();
-		Constructs.Add(new TileConstruct(PreviousX,PreviousY,MoveDir.None));
+		Constructs.Add(new TileConstruct(StartX,StartY,MoveDir.None));
 		//Fill the futur grid
 		while (Constructs.Count != 0)
 		{
@@ -405,13 +403,13 @@ public class TileMap : MonoBehaviour
 			int Y = Tile.PosY;
 			for (int j = 1;j <= 6;j++)
 			{
-				int OoutX = X;
-				int OoutY = Y;
+				int OutX = X;
+				int OutY = Y;
 				MoveDir Dir = (MoveDir)j;
-				TileScript NewNeight = GetNeight(X,Y,Dir,ref OoutX,ref OoutY);
+				TileScript NewNeight = GetNeight(X,Y,Dir,ref OutX,ref OutY);
 				// Each neighbour pair is seen from both tiles; the coordinate test lets only one
 				// of them roll, so a pair gets one chance at WantConnectPercentage.
-				if (NewNeight != null && (Y < OoutY || (Y == OoutY && X < OoutX)))
+				if (NewNeight != null && (Y < OutY || (Y == OutY && X < OutX)))
 				{
 					//Selection percentage : 4/6 more connector, 2/6 more disconnector
 					//So percentage 0.5
@@ -427,8 +425,7 @@ public class TileMap : MonoBehaviour
 	Vector2 GetMoveDir(Vector3 StartPos,Vector3 GoalPos) 
 	{
 		Vector3 DirsVector3 = GoalPos - StartPos;
-		Vector2 DirsVector2 = new Vector2(DirsVector3.x,DirsVector3.y);
-		return DirsVector2;
+		return new Vector2(DirsVector3.x,DirsVector3.y);
 	}
 	public void WantScramble()
 	{
